@@ -6,7 +6,7 @@ using Framework.Web.Types.Internationalization;
 using Generic.Alarms.Types.Events;
 using GenericGrpcStandard.Client;
 using GenericGrpcStandard.Interfaces;
-using Hmi.Web.Communications;
+using Garnovex.Alarms.Types.Communications;
 using Protobuf.Alarms;
 using Protobuf.Common;
 using Protobuf.Logging;
@@ -78,7 +78,7 @@ namespace Garnovex.Alarms.Types.Events
         {
             if (filter == null)
             {                
-                _genericClient.Invoke<LogEntry, EmptyMessage>(GarnovexWebServiceClientChannel.Instance.ClientChannel, "LoggingService",
+                _genericClient.Invoke<LogEntry, EmptyMessage>(GarnovexAlarmsClientChannel.Instance.ClientChannel, "LoggingService",
                     "Log", new LogEntry { Level = LoggingLevel.Error, Location = CurrentLocation, Message = "filter cannot be null." });
                 throw new ArgumentNullException("filter cannot be null.");
             }
@@ -86,7 +86,7 @@ namespace Garnovex.Alarms.Types.Events
             // Equal start and end also count as invalid, so the range must be non-empty.
             if (filter.StartDateUtc >= filter.EndDateUtc)
             {
-                _genericClient.Invoke<LogEntry, EmptyMessage>(GarnovexWebServiceClientChannel.Instance.ClientChannel, "LoggingService",
+                _genericClient.Invoke<LogEntry, EmptyMessage>(GarnovexAlarmsClientChannel.Instance.ClientChannel, "LoggingService",
                     "Log", new LogEntry { Level = LoggingLevel.Error, Location = CurrentLocation, Message = "Filter StartDateUtc cannot be ahead of Filter EndDateUtc." });
 
                 throw new InvalidOperationException("Filter StartDateUtc cannot be ahead of Filter EndDateUtc.");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using TimeZoneConverter;
 
@@ -12,7 +13,7 @@ namespace Garnovex.Alarms.Types.Grpc
 		/// <summary>
 		/// Takes a time-zone name in Microsoft or Olson format and converts it into IANA format.
 		/// </summary>
-		public static string ToIanaTimeZoneName(string windowsTimeZoneName)
+		public static string ToIanaTimeZoneName(this string windowsTimeZoneName)
 		{
 			// If the server doesn't provide a time-zone we need to pick a sane default.
 			if (string.IsNullOrEmpty(windowsTimeZoneName))

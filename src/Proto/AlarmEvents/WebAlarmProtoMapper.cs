@@ -196,8 +196,8 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 PriorityMax1 = priorities.Maximum1,
                 PriorityMin2 = priorities.Minimum2,
                 PriorityMax2 = priorities.Maximum2,
-                AcknowledgementFilter = source.AcknowledgementStatus,
-                ActiveStatusFilter = source.ActiveStatus,
+                AcknowledgementFilter = (AcknowledgementStatusFilterProto)source.AcknowledgementStatus,
+                ActiveStatusFilter = (ActiveStatusFilterProto)source.ActiveStatus,
                 EndDateUtc = source.EndDateUtc.Ticks,
                 StartDateUtc = source.StartDateUtc.Ticks,
                 MaxRecords = source.MaxRecords,
@@ -290,10 +290,10 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 Priority = source.Priority,
                 PQEventId = source.PQEvent.Id,
                 PQEvent = PQEventProtoToPQEventDisplay(source.PQEvent),
-                DDDDirection = source.DDDDirection,
-                DDDConfidence = source.DDDConfidence,
+                DDDDirection = (DDDDirection)source.DDDDirection,
+                DDDConfidence = (DDDConfidence)source.DDDConfidence,
                 LoadChangePercent = source.LoadChangePercent,
-                TimeQuality = source.TimeQuality,
+                TimeQuality = (Generic.Alarms.Types.TimeQuality.TimeQualityType)source.TimeQuality,
                 TimeQualityMicroseconds = source.TimeQualityMicroseconds
             };
 
@@ -449,8 +449,8 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
 
             var proto = new AlarmDefinitionFilterProto()
             {
-                AcknowledgementFilter = source.AcknowledgementStatus,
-                ActiveStatusFilter = source.ActiveStatus,
+                AcknowledgementFilter = (AcknowledgementStatusFilterProto)source.AcknowledgementStatus,
+                ActiveStatusFilter = (ActiveStatusFilterProto)source.ActiveStatus,
                 MaxRecords = source.MaxRecords,
                 ModifiedSinceUtc = source.ModifiedSinceUtc.Ticks,
                 PriorityMin1 = priorities.Minimum1,
@@ -537,8 +537,8 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 PriorityMin2 = priorities.Minimum2,
                 PriorityMax2 = priorities.Maximum2,
                 IncludePQEvents = source.IncludePQEvents,
-                AcknowledgementFilter = source.AcknowledgementStatus,
-                ActiveStatusFilter = source.ActiveStatus,
+                AcknowledgementFilter = (AcknowledgementStatusFilterProto)source.AcknowledgementStatus,
+                ActiveStatusFilter = (ActiveStatusFilterProto)source.ActiveStatus,
                 EndDateUtc = source.EndDateUtc.Ticks,
                 StartDateUtc = source.StartDateUtc.Ticks,
                 IncludeAllAlarmActivityWithinTimeRange = source.IncludeAllAlarmActivityWithinTimeRange,
@@ -659,12 +659,12 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 RawEvents = rawEvents,
                 PQEventId = source.PQEventId,
                 PQEvent = PQEventProtoToPQEventDisplay(source.PQEvent),
-                DDDDirection = source.DDDDirection,
-                DDDConfidence = source.DDDConfidence,
+                DDDDirection = (DDDDirection)source.DDDDirection,
+                DDDConfidence = (DDDConfidence)source.DDDConfidence,
                 IsActive = source.IsActive,
                 IsUnacknowledged = source.IsUnacknowledged,
                 LoadChangePercent = source.LoadChangePercent,
-                TimeQuality = source.TimeQuality,
+                TimeQuality = (Generic.Alarms.Types.TimeQuality.TimeQualityType)source.TimeQuality,
                 TimeQualityMicroseconds = source.TimeQualityMicroseconds,
             };
         }
@@ -832,7 +832,7 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
             EventDisplay display = new EventDisplay()
             {
                 AssociatedAlarmId = source.AssociatedAlarmId,
-                EventType = source.EventType,
+                EventType = (EventType)source.EventType,
                 Cause = source.Cause,
                 CauseValue = source.CauseValue,
                 Effect = tagNameLookup.GetTranslation(GetTagNameKey(source.Effect), source.Effect),
@@ -842,7 +842,7 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 Source = EventSourceProtoToSource(source.EventSource),
                 TimestampUtc = new DateTime(source.TimeStampUtc),
                 TimeQualityMicroseconds = source.TimeQualityMicroseconds,
-                TimeQuality = source.TimeQualityType
+                TimeQuality = (Generic.Alarms.Types.TimeQuality.TimeQualityType)source.TimeQualityType
             };
 
             return display;
@@ -910,8 +910,8 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 MagnitudeGreaterThanOrEqual = source.MagnitudeGreaterThanOrEqual,
                 MagnitudeLessThanOrEqual = source.MagnitudeLessThanOrEqual,
                 MagnitudeConditionAnd = source.MagnitudeConditionAnd,
-                FilterDDDDirection = source.FilterDDDDirection,
-                FilterDDDConfidence = source.FilterDDDConfidence,
+                FilterDDDDirection = (DDDDirectionProto)source.FilterDDDDirection,
+                FilterDDDConfidence = (DDDConfidenceProto)source.FilterDDDConfidence,
                 DDDConfidenceExactMatch = source.DDDConfidenceExactMatch
             };
         }
@@ -932,15 +932,15 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
 
             return new PQEventDisplay()
             {
-                EventType = source.EventType,
+                EventType = (PQEventType)source.EventType,
                 Id = source.Id ?? string.Empty,
                 Source = EventSourceProtoToSource(source.Source),
                 StartTimestampUtc = new DateTime(source.StartTimestampUtc),
                 EndTimestampUtc = new DateTime(source.EndTimestampUtc),
                 WorstPhase = source.WorstPhase ?? string.Empty,
                 WorstMagnitude = source.WorstMagnitude,
-                DDDDirection = source.DDDDirection,
-                DDDConfidence = source.DDDConfidence
+                DDDDirection = (DDDDirection)source.DDDDirection,
+                DDDConfidence = (DDDConfidence)source.DDDConfidence
             };
         }
 
