@@ -54,8 +54,8 @@ namespace Garnovex.Alarms.Types.Grpc
 		/// </summary>
 		public static string GetLocalIanaTimezone()
 		{
-			// "001" is the region code for the "World".
-			return TZConvert.WindowsToIana(TimeZoneInfo.Local.Id, "001");
+			// A local zone id that is already IANA (as on Mono) is kept as it is.
+			return IanaTimeZoneConverter.ToIanaTimeZoneName(TimeZoneInfo.Local);
 		}
 	}
 }
