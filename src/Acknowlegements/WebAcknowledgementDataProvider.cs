@@ -55,8 +55,8 @@ namespace Garnovex.Alarms.Types.Acknowlegements
             // Only alarm ids are passed; definition and incident lists are given as null.
             var acknowledgeRequest = WebAlarmProtoMapper.AcknowledgementRequestToAcknowledgeRequestProto(userId, comment, alarmIds, null, null);
 
-            if (!acknowledgeRequest.AlarmDefinitionIds.Any() ||
-                !acknowledgeRequest.AlarmIds.Any() ||
+            if (!acknowledgeRequest.AlarmDefinitionIds.Any() &&
+                !acknowledgeRequest.AlarmIds.Any() &&
                 !acknowledgeRequest.IncidentIds.Any())
             {
                 return false;
