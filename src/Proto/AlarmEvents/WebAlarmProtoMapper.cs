@@ -315,7 +315,7 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 }
                 else
                 {
-                    line = string.Format(GetTranslation(lookup, "ACLS_General_Alarms_Singular_1", "{0} Alarm"), lookupValue);
+                    line = string.Format(GetTranslation(lookup, "ACLS_General_Alarms_Singular_1", "1 {0} Alarm"), lookupValue);
                 }
                 items.Add(line);
             }
