@@ -36,6 +36,22 @@ namespace Garnovex.Alarms.Types.Tests
         }
 
         [Fact]
+        public void AnIncidentWithoutPQEventMapsWithNoPQEvent()
+        {
+            TestBackend.Answer(@"{""AlarmEventWebService/GetIncidents"": [{""responses"": [
+                {""Id"": ""sag"", ""StartTimeUtc"": ""2"", ""PQEvent"": {""Id"": ""pq-1""}},
+                {""Id"": ""load-shed"", ""StartTimeUtc"": ""1"", ""Alarms"": [{""Type"": ""Breaker""}], ""Sources"": [{""SystemName"": ""A""}]}]}]}");
+
+            var incidents = Provider.GetIncidentDisplays(new IncidentFilter { MaxRecords = 5 }, 0).Cast<IncidentDisplay>().ToList();
+
+            Assert.Equal(new[] { "sag", "load-shed" }, incidents.Select(i => i.Id));
+            Assert.Equal("pq-1", incidents[0].PQEventId);
+            Assert.Null(incidents[1].PQEventId);
+            Assert.Null(incidents[1].PQEvent);
+            Assert.Equal("1 Breaker Alarm", incidents[1].WhatSummaryText);
+        }
+
+        [Fact]
         public void SummaryTextsAndClassificationGroupsAreTranslated()
         {
             TestBackend.Answer();

@@ -288,7 +288,7 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 StartTimeUtc = new DateTime(source.StartTimeUtc, DateTimeKind.Utc),
                 EndTimeUtc = new DateTime(source.EndTimeUtc, DateTimeKind.Utc),
                 Priority = source.Priority,
-                PQEventId = source.PQEvent.Id,
+                PQEventId = source.PQEvent?.Id,
                 PQEvent = PQEventProtoToPQEventDisplay(source.PQEvent),
                 DDDDirection = (DDDDirection)source.DDDDirection,
                 DDDConfidence = (DDDConfidence)source.DDDConfidence,
