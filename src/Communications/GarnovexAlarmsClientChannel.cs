@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
-using System.Web;
 using CredentialsManager.Framework.Credentials;
 using CredentialsManager.Framework.Registry;
 using Grpc.Core;
@@ -24,11 +23,11 @@ namespace Garnovex.Alarms.Types.Communications
         private GarnovexAlarmsClientChannel()
         {
 			string certLocation;
-			// Outside a request HttpContext.Current is null, and MapPath can throw on a bad path;
-			// in those cases an empty certificate location is passed on instead of failing.
+			// The application domain's base directory is the application's root, with or without a
+			// request; should it be null or a bad path, an empty certificate location is passed on.
 			try
             {
-				certLocation = Path.Combine(HttpContext.Current.Server.MapPath("~"), "Certificates");
+				certLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Certificates");
             }
 			catch (ArgumentNullException)
             {
