@@ -61,6 +61,7 @@ namespace Garnovex.Alarms.Types.Tests
 
             Assert.Equal(new[] { "alarm-3" }, Provider.GetAlarmsForIncidentData(new[] { "incident-1", "incident-2" }, 2, 2, false, false).Cast<AlarmDisplay>().Select(a => a.Id));
             Assert.Equal(new[] { "alarm-2" }, Provider.GetAlarmsForIncidentData(new[] { "incident-2" }, 2, 1, false, false).Cast<AlarmDisplay>().Select(a => a.Id));
+            Assert.Equal(new[] { "alarm-1", "alarm-2", "alarm-3" }, Provider.GetAlarmsForIncidentData(null, 5, 1, false, false).Cast<AlarmDisplay>().Select(a => a.Id));
         }
 
         [Fact]

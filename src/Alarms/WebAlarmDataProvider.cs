@@ -73,9 +73,9 @@ namespace Garnovex.Alarms.Types.Alarms
                     protoFilter.IncidentIds.Add(incidentId);
             var results = this._alarmEventWrapper.GetAlarmsForIncidentData(protoFilter);
             // Paging is in memory and 1-based: pageSize 20, pageNumber 3 skips 40 and takes 20.
-            // Contains on a null incidentIds throws once any result is returned. A pageNumber of 0
-            // gives a negative skip, which Skip treats as 0.
-            return WebAlarmProtoMapper.AlarmCollectionProtoToListAlarmDisplay(this._webInternationalizationProvider, results).Where(a => incidentIds.Contains(a.IncidentId)).Skip((pageNumber - 1) * pageSize).Take(pageSize).ToList();
+            // A null incidentIds keeps every result. A pageNumber of 0 gives a negative skip, which
+            // Skip treats as 0.
+            return WebAlarmProtoMapper.AlarmCollectionProtoToListAlarmDisplay(this._webInternationalizationProvider, results).Where(a => incidentIds == null || incidentIds.Contains(a.IncidentId)).Skip((pageNumber - 1) * pageSize).Take(pageSize).ToList();
         }
 
         public IAlarmDisplay GetAlarmById(string alarmId, bool includeEvents, bool includePQEvents)
