@@ -45,6 +45,9 @@ namespace Garnovex.Alarms.Types.Tests
             Provider.GetEventDisplays(filter);
 
             Assert.Contains(@"""PriorityMin1"": 50, ""PriorityMax1"": 255, ""PriorityMin2"": -1, ""PriorityMax2"": -1, ""Project"": ""Project1"", ""DeviceIds"": [ ""Main Feeder"" ]", backend.Calls.Single());
+
+            filter.DeviceFilter.SelectedDevices = null;
+            Assert.Equal(3, Provider.GetEventDisplays(filter).Count);
         }
 
         [Fact]

@@ -777,7 +777,7 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
 
             // Event device filtering sends each device's display name in the DeviceIds field, not
             // its Id.
-            if (source.DeviceFilter != null)
+            if (source.DeviceFilter?.SelectedDevices != null)
             {
                 foreach (Generic.Alarms.Types.Sources.SelectedDevice device in source.DeviceFilter.SelectedDevices)
                 {
