@@ -118,6 +118,9 @@ namespace Garnovex.Alarms.Types.Tests
             Assert.True(File.Exists(Path.Combine(TestBackend.Settings["HostDataFolder"], "Trends", "DOMAIN_jo.layout")));
             Assert.Equal(new[] { "feeder" }, provider.GetDefaultLayout(user).items);
             Assert.Throws<ArgumentNullException>(() => provider.SaveLayout(user, new TrendLayout()));
+
+            Directory.CreateDirectory(Path.Combine(TestBackend.Settings["HostDataFolder"], "Trends", "DOMAIN_ann.layout"));
+            Assert.Throws<UnauthorizedAccessException>(() => provider.SaveLayout(new WebUser { FullyQualifiedName = "DOMAIN_ann" }, new TrendLayout { items = new List<string>() }));
         }
     }
 }

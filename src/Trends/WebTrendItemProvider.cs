@@ -24,7 +24,7 @@ namespace Garnovex.Alarms.Types.Trends
         /// <summary>
         /// Creates a new WebTrendItemProvider.
         /// </summary>
-        public WebTrendItemProvider() : this (new Logger("WebTrendLayoutProvider").Instance, ObjectFactory.Resolve<IFileAccessor>())
+        public WebTrendItemProvider() : this (new Logger(LoggingSource).Instance, ObjectFactory.Resolve<IFileAccessor>())
         {
         }
 

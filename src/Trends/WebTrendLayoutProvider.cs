@@ -103,8 +103,7 @@ namespace Garnovex.Alarms.Types.Trends
 
             var fileName = NormalizeFileName(currentUser.FullyQualifiedName);
 
-            // Save failures are only logged, and the unchanged layout is returned as if the save
-            // had worked.
+            // A save failure is logged and then rethrown, so the caller sees the error.
             try
             {
                 var input = JsonConvert.SerializeObject(layout);
@@ -113,6 +112,7 @@ namespace Garnovex.Alarms.Types.Trends
             catch
             {
                 _webLogger.LogWarning(LoggingSource, "There was a problem saving trend layout for user " + currentUser.FullyQualifiedName + ".");
+                throw;
             }
 
             return layout;
