@@ -75,16 +75,16 @@ namespace Garnovex.Alarms.Types.Trends
                 DataPointRes res = _genericClient.Invoke<Protobuf.HistoricalData.HistoricalDataRequest, DataPointRes>(GarnovexAlarmsClientChannel.Instance.ClientChannel, "HistoricalDataService", "GetHistoricalData", histRequest);
                 // Point ids are matched without regard to case, so "Feeder1.Volts" and
                 // "feeder1.volts" fall into the same bucket.
-                Dictionary<string, List<DataPointItem>> phasorResponseData = new Dictionary<string, List<DataPointItem>>(StringComparer.InvariantCultureIgnoreCase);
+                Dictionary<string, List<DataPointItem>> dataPointsById = new Dictionary<string, List<DataPointItem>>(StringComparer.InvariantCultureIgnoreCase);
 
                 foreach (DataPointItem datapoint in res.Data)
                 {
-                    if (!phasorResponseData.ContainsKey(datapoint.DataPointId))
+                    if (!dataPointsById.ContainsKey(datapoint.DataPointId))
                     {
-                        phasorResponseData[datapoint.DataPointId] = new List<DataPointItem>();
+                        dataPointsById[datapoint.DataPointId] = new List<DataPointItem>();
                     }
 
-                    phasorResponseData[datapoint.DataPointId].Add(datapoint);
+                    dataPointsById[datapoint.DataPointId].Add(datapoint);
                 }
 
                 // The response has one entry per requested pair, in request order, even when the
@@ -95,9 +95,9 @@ namespace Garnovex.Alarms.Types.Trends
 
                     // The lookup key is Source + "." + Topic, which must match the DataPointId the
                     // service returns; a source "A" with topic "B" becomes "A.B".
-                    if (phasorResponseData.TryGetValue(pair.Source + "." + pair.Topic, out List<DataPointItem> ppxDataPoint))
+                    if (dataPointsById.TryGetValue(pair.Source + "." + pair.Topic, out List<DataPointItem> dataPoints))
                     {
-                        foreach (DataPointItem datapoint in ppxDataPoint)
+                        foreach (DataPointItem datapoint in dataPoints)
                         {
                             object value = datapoint.Value;
 
@@ -170,25 +170,25 @@ namespace Garnovex.Alarms.Types.Trends
                 // Unlike the historical path, every returned point is forwarded, including ones at
                 // or before the last timestamp the caller already holds.
                 DataPointRes res = _genericClient.Invoke<Protobuf.RealtimeData.DataPointReq, DataPointRes>(GarnovexAlarmsClientChannel.Instance.ClientChannel, "RealtimeDataService", "ReadDataPoints", request);
-                Dictionary<string, List<DataPointItem>> phasorResponseData = new Dictionary<string, List<DataPointItem>>(StringComparer.InvariantCultureIgnoreCase);
+                Dictionary<string, List<DataPointItem>> dataPointsById = new Dictionary<string, List<DataPointItem>>(StringComparer.InvariantCultureIgnoreCase);
 
                 foreach (DataPointItem datapoint in res.Data)
                 {
-                    if (!phasorResponseData.ContainsKey(datapoint.DataPointId))
+                    if (!dataPointsById.ContainsKey(datapoint.DataPointId))
                     {
-                        phasorResponseData[datapoint.DataPointId] = new List<DataPointItem>();
+                        dataPointsById[datapoint.DataPointId] = new List<DataPointItem>();
                     }
 
-                    phasorResponseData[datapoint.DataPointId].Add(datapoint);
+                    dataPointsById[datapoint.DataPointId].Add(datapoint);
                 }
 
                 foreach (DataRequestPair pair in dataRequest.SourceMeasurementPairs)
                 {
                     DataResponse resp = new DataResponse() { UniqueId = pair.UniqueId };
 
-                    if (phasorResponseData.TryGetValue(pair.Source + "." + pair.Topic, out List<DataPointItem> ppxDataPoint))
+                    if (dataPointsById.TryGetValue(pair.Source + "." + pair.Topic, out List<DataPointItem> dataPoints))
                     {
-                        foreach (DataPointItem datapoint in ppxDataPoint)
+                        foreach (DataPointItem datapoint in dataPoints)
                         {
                             object value = datapoint.Value;
 
