@@ -74,8 +74,7 @@ namespace Garnovex.Alarms.Types.Trends
             try
             {
                 var output = _fileAccessor.ReadAllText(FolderName, fileName);
-                var layout = JsonConvert.DeserializeObject<TrendLayout>(output);
-                return layout;
+                return JsonConvert.DeserializeObject<TrendLayout>(output);
             }
             catch
             {

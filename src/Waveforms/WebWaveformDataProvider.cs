@@ -52,8 +52,7 @@ namespace Garnovex.Alarms.Types.Waveforms
 
                         foreach (string id in filter.Ids)
                         {
-                            List<WaveformBundle> tempBundles = _waveformWrapper.GetWaveformBundlesByIncidentId(id);
-                            waveformBundles.AddRange(tempBundles);
+                            waveformBundles.AddRange(_waveformWrapper.GetWaveformBundlesByIncidentId(id));
                         }
 
                         bundles = GetPaginatedResults(filter.PageNumber, filter.PageSize, waveformBundles);

@@ -469,7 +469,7 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                     // field throws.
                     if (type != null)
                     {
-                        proto.AlarmTypes.Add(type.ToString());
+                        proto.AlarmTypes.Add(type);
                     }
                 }
             }
@@ -583,10 +583,9 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
         /// </summary>
         public static List<AlarmDisplay> AlarmCollectionProtoToListAlarmDisplay(IWebInternationalizationProvider webInternationalizationProvider, AlarmCollectionProto source)
         {
-            List<AlarmDisplay> displays = new List<AlarmDisplay>();
             if (source == null)
             {
-                return displays;
+                return new List<AlarmDisplay>();
             }
 
             return AlarmProtosToListAlarmDisplay(webInternationalizationProvider, source.Alarms);
@@ -829,7 +828,7 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 return new EventDisplay();
             }
 
-            EventDisplay display = new EventDisplay()
+            return new EventDisplay()
             {
                 AssociatedAlarmId = source.AssociatedAlarmId,
                 EventType = (EventType)source.EventType,
@@ -844,8 +843,6 @@ namespace Garnovex.Alarms.Types.Proto.AlarmEvents
                 TimeQualityMicroseconds = source.TimeQualityMicroseconds,
                 TimeQuality = (Generic.Alarms.Types.TimeQuality.TimeQualityType)source.TimeQualityType
             };
-
-            return display;
         }
 
         #endregion
